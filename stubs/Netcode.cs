@@ -21,7 +21,6 @@ public class NetworkVariable<T> : ICloneable
 
 public class NetworkObject : MonoBehaviour
 {
-    // The other side's copy: the client's on the host, the host's on the client.
     public NetworkObject Copy { get; set; }
 
     public void Spawn() => SpawnWithOwnership(0);

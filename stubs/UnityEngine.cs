@@ -95,7 +95,6 @@ public static class Mathf
 {
     public static int FloorToInt(float f) => (int)Math.Floor(f);
 
-    // Gradient noise: a hashed unit gradient at each lattice corner, faded between them.
     public static float PerlinNoise(float x, float y)
     {
         int x0 = FloorToInt(x), y0 = FloorToInt(y);
