@@ -115,4 +115,10 @@ public class ChunkGenerator : NetworkBehaviour
         };
     }
 
+    public override void OnDestroy()
+    {
+        Destroy(meshFilter.mesh);
+        Destroy(meshRenderer.material);
+        base.OnDestroy();
+    }
 }

@@ -10,6 +10,7 @@ public class NetworkBehaviour : MonoBehaviour
     public bool IsServer { get; set; }
     public bool IsOwner { get; set; }
     public virtual void OnNetworkSpawn() { }
+    public virtual void OnDestroy() { }
 }
 
 public class NetworkVariable<T> : ICloneable

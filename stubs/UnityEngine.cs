@@ -124,7 +124,7 @@ public static class Time
     public static float deltaTime = 0.02f;
 }
 
-public class Mesh
+public class Mesh : Object
 {
     public Vector3[] vertices;
     public int[] triangles;
@@ -137,7 +137,7 @@ public class Shader
     public static Shader Find(string name) => new Shader();
 }
 
-public class Material
+public class Material : Object
 {
     public Color color;
     public Material(Shader shader) { }
