@@ -35,7 +35,6 @@ public class ProceduralCliff : NetworkBehaviour
                 continue;
             }
             float playerY = player.transform.position.y;
-            PlayerMovement movement = player.GetComponent<PlayerMovement>();
             // Floor keeps players below the start in negative indices; e.g. y 150 above start with
             // height 72 gives index 2.
             int currentIndex = Mathf.FloorToInt((playerY - startingPosition.y) / chunkHeight);
@@ -55,7 +54,6 @@ public class ProceduralCliff : NetworkBehaviour
         foreach (KeyValuePair<int, GameObject> kvp in chunks)
         {
             int id = kvp.Key;
-            GameObject go = kvp.Value;
             if (!neededChunks.Contains(id))
             {
                 // Collected first because the dictionary cannot be modified while it is being
