@@ -77,7 +77,7 @@ public class ChunkGenerator : NetworkBehaviour
 
                 verts[y * (width + 1) + x] = new Vector3(x, y, z + verticalOffset);
                 // UVs run 0 to 1 across each chunk regardless of its size.
-                uvs[y * (width + 1) + x] = new Vector2((float)x / (float)width, (float)y / (float)height);
+                uvs[y * (width + 1) + x] = new Vector2((float)x / width, (float)y / height);
             }
         }
 
