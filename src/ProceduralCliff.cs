@@ -90,9 +90,9 @@ public class ProceduralCliff : NetworkBehaviour
         newChunk.name = "CliffChunk_" + id;
         newChunk.transform.position = new Vector3(startingPosition.x, startingPosition.y + id* chunkHeight, startingPosition.z);
 
-        ChunkGenerator newChunkLink = newChunk.GetComponent<ChunkGenerator>();
+        ChunkGenerator newChunkGenerator = newChunk.GetComponent<ChunkGenerator>();
         // The id is set before Spawn so clients read the right value in OnNetworkSpawn.
-        newChunkLink.Initialize(id);
+        newChunkGenerator.Initialize(id);
 
         newChunk.transform.SetParent(null); 
         newChunk.GetComponent<NetworkObject>().Spawn();
