@@ -61,7 +61,7 @@ public class ProceduralCliff : NetworkBehaviour
                 toDestroy.Add(id);
             }
         }
-        //Loop over ToDestory
+        // Loop over toDestroy
         foreach (int id in toDestroy)
         {
             GameObject go;
@@ -69,7 +69,7 @@ public class ProceduralCliff : NetworkBehaviour
             // See if it's in the dictionary and the object is not null
             if (chunks.TryGetValue(id, out go) && go != null)
             {
-                // If you’re using Unity Netcode, please use Despawn() first:
+                // Despawn first so clients remove their copies too:
                 if (go.GetComponent<NetworkObject>() != null)
                 {
                     go.GetComponent<NetworkObject>().Despawn();
@@ -79,7 +79,7 @@ public class ProceduralCliff : NetworkBehaviour
                 Destroy(go);
             }
 
-            // We remove from the dictionary regardless (or only if we actually destroyed):
+            // Removed from the dictionary even if the object was already gone:
             chunks.Remove(id);
         }
     }
